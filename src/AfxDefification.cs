@@ -731,7 +731,7 @@ internal partial class Module1
 
     internal unsafe static void ReleaseHandle(ATL.HandleHolder* self)
     {
-        ReleaseRawHandle(*(long*)self);
+        CloseHandle((ulong)(*(long*)self));
         *(long*)self = 0L;
     }
 
@@ -945,7 +945,7 @@ internal partial class Module1
 
     internal unsafe static void ReleaseResource(ATL.ResourceHolder* self)
     {
-        ReleaseRawHandle(*(long*)self);
+        CloseHandle((ulong)(*(long*)self));
         *(long*)self = 0L;
     }
 

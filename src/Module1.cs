@@ -24,7 +24,7 @@ internal partial class Module1
 
     internal static unsafe void ReleaseFieldInfo(CODBCFieldInfo* fieldInfo)
     {
-        rwz((StringValue*)fieldInfo);
+        DestroyStringValue((StringValue*)fieldInfo);
     }
 
     internal static unsafe void BindFieldValue(CMyDatabase* pdb, void* hstmt, short nFieldIndex, long nActualSize, void** ppvData, long nLen, StringValue* strValue, short nSQLType, short nSQLCType)
@@ -160,7 +160,7 @@ internal partial class Module1
         return mysql_fetch_row(res);
     }
 
-    internal static unsafe uint* FetchMySqlFieldLengths(CMySQL* mysql, MYSQL_RES* res)
+    internal static unsafe ulong* FetchMySqlFieldLengths(CMySQL* mysql, MYSQL_RES* res)
     {
         return mysql_fetch_lengths(res);
     }
@@ -451,7 +451,7 @@ internal partial class Module1
 
     internal static unsafe void ReleaseRegKey(MyRegKey.CRegKey* regKey)
     {
-        rwz((StringValue*)regKey);
+        DestroyStringValue((StringValue*)regKey);
     }
 
     internal static unsafe void EnsureRegKeySection(MyRegKey.CRegKey* regKey, char* lpszSection)
@@ -595,12 +595,12 @@ internal partial class Module1
 
     internal static unsafe int GetSqlServerFieldValue(CSQLServerRecordSet* recordset, long nIndex, StringValue* strValue)
     {
-        return qqi((CODBCRecordSet*)recordset, nIndex, strValue) != 0 ? 1 : 0;
+        return GetOdbcFieldValue((CODBCRecordSet*)recordset, nIndex, strValue) != 0 ? 1 : 0;
     }
 
     internal static unsafe int GetSqlServerFieldValue(CSQLServerRecordSet* recordset, long nIndex, CSmartData* bv)
     {
-        return qqi((CODBCRecordSet*)recordset, nIndex, bv) != 0 ? 1 : 0;
+        return GetOdbcFieldValue((CODBCRecordSet*)recordset, nIndex, bv) != 0 ? 1 : 0;
     }
 
     internal static unsafe int SetSqlServerFieldValue(CSQLServerRecordSet* recordset, long nIndex, CSmartData* bv)
@@ -654,7 +654,7 @@ internal partial class Module1
 
     internal static unsafe int GetSybaseFieldValue(CSybaseRecordSet* recordset, long nIndex, StringValue* strValue)
     {
-        return qqi((CODBCRecordSet*)recordset, nIndex, strValue) != 0 ? 1 : 0;
+        return GetOdbcFieldValue((CODBCRecordSet*)recordset, nIndex, strValue) != 0 ? 1 : 0;
     }
 
     internal static unsafe int CanSybaseMovePrev(CSybaseRecordSet* recordset)
@@ -679,7 +679,7 @@ internal partial class Module1
 
     internal static unsafe int LoadTeradataObjects(CTeradataDatabase* database, OpaqueBlockTwentyFour* arObjects)
     {
-        mtf((CBaseDatabase*)database, arObjects);
+        LoadBaseObjects((CBaseDatabase*)database, arObjects);
         return 1;
     }
 
@@ -710,12 +710,12 @@ internal partial class Module1
 
     internal static unsafe int GetTeradataFieldValue(CTeradataRecordSet* recordset, long nIndex, StringValue* strValue)
     {
-        return qqi((CODBCRecordSet*)recordset, nIndex, strValue) != 0 ? 1 : 0;
+        return GetOdbcFieldValue((CODBCRecordSet*)recordset, nIndex, strValue) != 0 ? 1 : 0;
     }
 
     internal static unsafe int GetTeradataFieldValue(CTeradataRecordSet* recordset, long nIndex, CSmartData* bv)
     {
-        return qqi((CODBCRecordSet*)recordset, nIndex, bv) != 0 ? 1 : 0;
+        return GetOdbcFieldValue((CODBCRecordSet*)recordset, nIndex, bv) != 0 ? 1 : 0;
     }
 
     internal static unsafe int SetTeradataFieldValue(CTeradataRecordSet* recordset, long nIndex, CSmartData* bv)
