@@ -5,7 +5,7 @@ using System.Text;
 internal partial class Module1
 {
     // Replaces the block at *ppData with a copy of nBytes at pSrc, followed by two NUL bytes.
-    internal unsafe static byte* ReplaceData(void** ppData, void* pSrc, ulong nBytes)
+    private unsafe static void ReplaceData(void** ppData, void* pSrc, ulong nBytes)
     {
         byte* data = (byte*)NativeMemory.Alloc((nuint)(nBytes + 2ul));
         Buffer.MemoryCopy(pSrc, data, nBytes, nBytes);
@@ -13,7 +13,6 @@ internal partial class Module1
         data[nBytes + 1ul] = 0;
         NativeMemory.Free(*ppData);
         *ppData = data;
-        return data;
     }
 
     internal unsafe static void FreeStringData(CChar* self)
@@ -92,7 +91,7 @@ internal partial class Module1
     }
 
     // The bytes of the data become a copy of nSize bytes at pData.
-    internal unsafe static void SetSmartData(CSmartData* self, void* pData, ulong nSize)
+    private unsafe static void SetSmartData(CSmartData* self, void* pData, ulong nSize)
     {
         ReplaceData((void**)&self->m_pData, pData, nSize);
         self->m_nSize = nSize;
@@ -126,7 +125,7 @@ internal partial class Module1
     }
 
     // Empties the row, freeing its fields' buffers when bFree is set.
-    internal unsafe static void ClearDataRow(CDataRow* row, int bFree)
+    private unsafe static void ClearDataRow(CDataRow* row, int bFree)
     {
         for (long i = 0L; bFree != 0 && i < row->m_nFields; i++)
         {

@@ -182,7 +182,7 @@ internal partial class Module1
     }
 
     // Field nField of a CP-ODBC recordset takes a copy of nSize bytes; 0 for a bad index.
-    internal unsafe static int SetCpOdbcField(CCPODBCRecordset* self, int nField, void* pData, ulong nSize)
+    private unsafe static int SetCpOdbcField(CCPODBCRecordset* self, int nField, void* pData, ulong nSize)
     {
         if (nField < 0 || nField >= self->m_nFields)
         {
@@ -214,7 +214,7 @@ internal partial class Module1
 
     // The whole text of column nColumn of the fetched row, read with SQLGetData in C type nCType
     // (SQL_C_WCHAR or SQL_C_CHAR) chunk by chunk; null for SQL NULL.
-    internal unsafe static string ReadOdbcText(void* hstmt, ushort nColumn, short nCType)
+    private unsafe static string ReadOdbcText(void* hstmt, ushort nColumn, short nCType)
     {
         const int chunk = 4096;
         int terminator = nCType == -8 ? 2 : 1;

@@ -45,7 +45,7 @@ internal partial class Module1
         SetStringValue(self, new string(psz));
     }
 
-    internal unsafe static void SetStringValue(StringValue* self, string text)
+    private unsafe static void SetStringValue(StringValue* self, string text)
     {
         fixed (char* p = text)
         {
@@ -53,7 +53,7 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void SetStringValue(ATL.nh* self, string text)
+    private unsafe static void SetStringValue(ATL.nh* self, string text)
     {
         byte[] bytes = Encoding.UTF8.GetBytes(text);
         fixed (byte* p = bytes)

@@ -252,24 +252,19 @@ public unsafe class DataTests
     [Fact]
     public void Handles()
     {
-        long handle = 5L;
-        CloseInternetHandle((inner.FCInternetHandle*)&handle);
-        Assert.Equal(0L, handle);
-        handle = 6L;
-        CloseThreadHandle((inner.FCThreadHandle*)&handle);
-        Assert.Equal(0L, handle);
-        handle = 7L;
-        ReleaseHandle((ATL.HandleHolder*)&handle);
-        Assert.Equal(0L, handle);
-        handle = 8L;
-        ReleaseResource((ATL.ResourceHolder*)&handle);
-        Assert.Equal(0L, handle);
-        handle = Marshal.AllocCoTaskMem(8);
-        FreeTaskMemory((ATL.TaskMemoryHolder*)&handle);
-        Assert.Equal(0L, handle);
-        handle = Marshal.AllocCoTaskMem(8);
-        FreeTaskBuffer((ATL.TaskBufferHolder*)&handle);
-        Assert.Equal(0L, handle);
+        var holders = new Action<nint>[]
+        {
+            p => CloseInternetHandle((inner.FCInternetHandle*)p), p => CloseThreadHandle((inner.FCThreadHandle*)p),
+            p => ReleaseHandle((ATL.HandleHolder*)p), p => ReleaseResource((ATL.ResourceHolder*)p),
+            p => FreeTaskMemory((ATL.TaskMemoryHolder*)p), p => FreeTaskBuffer((ATL.TaskBufferHolder*)p),
+        };
+        long handle;
+        foreach (Action<nint> close in holders)
+        {
+            handle = Marshal.AllocCoTaskMem(8);
+            close((nint)(&handle));
+            Assert.Equal(0L, handle);
+        }
         handle = Marshal.StringToBSTR("text");
         ClearBstr((ATL.CComBSTR*)&handle);
     }

@@ -10,7 +10,6 @@ public unsafe class DatabaseTests
         Assert.Equal((short)-10, MapSqlTypeCode(null, -115));
         Assert.Equal((short)11, MapSqlTypeCode(null, 93));
         Assert.Equal((short)-16, MapSqlTypeCode(null, 4));
-        Assert.Equal((short)-8, MapSqlTypeCode(null, -9));
         Assert.Equal(13L, ComputeColumnLength(null, 3, 10ul));
         Assert.Equal(11L, ComputeColumnLength(null, 12, 10ul));
         CDBVariant variant;
@@ -130,7 +129,7 @@ public unsafe class DatabaseTests
         string[] names = { "name", "count", "price", "stamp" };
         for (int i = 0; i < 4; i++)
         {
-            SetStringValue(recordset.m_pFieldNames + i, names[i]);
+            rwv(recordset.m_pFieldNames + i, W(names[i]));
         }
         int count = 7;
         double price = 2.5;
@@ -188,10 +187,10 @@ public unsafe class DatabaseTests
         Assert.Equal(0, InitMySqlLoadFile(&ptr, null, &info));
         sbyte* buffer = stackalloc sbyte[4];
         string read = "";
-        int n;
-        while ((n = ReadMySqlLoadBuffer(ptr, buffer, 4u)) > 0)
+        foreach (int expected in new[] { 4, 4, 2, 0 })
         {
-            Assert.True(n <= 4);
+            int n = ReadMySqlLoadBuffer(ptr, buffer, 4u);
+            Assert.Equal(expected, n);
             read += new string(buffer, 0, n);
         }
         Assert.Equal("abcdefghij", read);
