@@ -41,7 +41,7 @@ internal partial class Module1
 
     internal unsafe static ulong GetByteLength(CChar* self, sbyte* pChar)
     {
-        return pChar == null ? 0ul : (ulong)MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)pChar).Length;
+        return (ulong)MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)pChar).Length;
     }
 
     internal unsafe static void AssignBytes(CChar* self, sbyte* pData, ulong nLen)
