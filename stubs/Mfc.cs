@@ -1,7 +1,6 @@
 // Stand-in for the MFC classes the program calls: runtime classes, the application and thread bases,
 // CSingleLock, CMapStringToPtr, CStdioFile over a C FILE*, and the ODBC field helpers of CRecordset.
 using System.Runtime.InteropServices;
-using System.Text;
 
 internal unsafe struct CRuntimeClass
 {
