@@ -486,7 +486,7 @@ internal partial class Module1
 
     internal static unsafe int IsSmartDataEqual(CSmartData* data, char* lpszValue)
     {
-        return (nint)data == (nint)lpszValue ? 1 : 0;
+        return new string((char*)data->m_pData) == new string(lpszValue) ? 1 : 0;
     }
 
     internal static unsafe ulong GetDataRowSize(CDataRow* row)

@@ -15,6 +15,8 @@ public unsafe class DataTests
         Assert.Equal("ab\0", new string((sbyte*)data.m_pData, 0, (int)data.m_nSize));
         AssignSmartDataText(&data, W("ab"));
         Assert.Equal("ab\0", new string((char*)data.m_pData, 0, (int)data.m_nSize / 2));
+        Assert.Equal(1, IsSmartDataEqual(&data, W("ab")));
+        Assert.Equal(0, IsSmartDataEqual(&data, W("abc")));
         DblToStr(0.1, &data);
         Assert.Equal("0.1", new string((sbyte*)data.m_pData));
         DblToStr(1.5f, &data);
