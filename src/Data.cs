@@ -62,7 +62,7 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static int rec(CSmartData* self, ulong lSize)
+    internal unsafe static int ResizeSmartData(CSmartData* self, ulong lSize)
     {
         try
         {
@@ -76,13 +76,13 @@ internal partial class Module1
         return 1;
     }
 
-    internal unsafe static CSmartData* rem(CSmartData* self)
+    internal unsafe static CSmartData* FreeSmartData(CSmartData* self)
     {
         NativeMemory.Free(self->m_pData);
         return self;
     }
 
-    internal unsafe static CSmartData* rel(CSmartData* self)
+    internal unsafe static CSmartData* EmptySmartData(CSmartData* self)
     {
         self->m_pData = null;
         self->m_nSize = 0ul;
@@ -97,12 +97,12 @@ internal partial class Module1
         self->m_nSize = nSize;
     }
 
-    internal unsafe static void reh(CSmartData* self, sbyte* lpszValue)
+    internal unsafe static void SetSmartDataText(CSmartData* self, sbyte* lpszValue)
     {
         SetSmartData(self, lpszValue, (ulong)MemoryMarshal.CreateReadOnlySpanFromNullTerminated((byte*)lpszValue).Length + 1ul);
     }
 
-    internal unsafe static void reh(CSmartData* self, char* lpszValue)
+    internal unsafe static void SetSmartDataText(CSmartData* self, char* lpszValue)
     {
         SetSmartData(self, lpszValue, ((ulong)MemoryMarshal.CreateReadOnlySpanFromNullTerminated(lpszValue).Length + 1ul) * 2ul);
     }
@@ -111,7 +111,7 @@ internal partial class Module1
     {
         fixed (byte* text = Encoding.ASCII.GetBytes(dblVal.ToString("R", CultureInfo.InvariantCulture) + "\0"))
         {
-            reh(bv, (sbyte*)text);
+            SetSmartDataText(bv, (sbyte*)text);
         }
     }
 
@@ -129,7 +129,7 @@ internal partial class Module1
     {
         for (long i = 0L; bFree != 0 && i < row->m_nFields; i++)
         {
-            rem(row->m_pFields + i);
+            FreeSmartData(row->m_pFields + i);
         }
         NativeMemory.Free(row->m_pFields);
         *row = default;

@@ -33,21 +33,21 @@ internal partial class Module1
     }
 
     // pDest = prefix + the escaped text + suffix, NUL-ended; *uRet is its length.
-    internal unsafe static sbyte* qjy(CMySQL* mysql, sbyte* from, ulong uLen, ulong* uRet, CSmartData* pDest, sbyte* prefix, ulong preLen, sbyte* suffix, ulong sufLen)
+    internal unsafe static sbyte* EscapeString(CMySQL* mysql, sbyte* from, ulong uLen, ulong* uRet, CSmartData* pDest, sbyte* prefix, ulong preLen, sbyte* suffix, ulong sufLen)
     {
-        rec(pDest, preLen + uLen * 2ul + 1ul + sufLen);
+        ResizeSmartData(pDest, preLen + uLen * 2ul + 1ul + sufLen);
         sbyte* dest = (sbyte*)pDest->m_pData;
         Buffer.MemoryCopy(prefix, dest, preLen, preLen);
         ulong escaped = mysql_real_escape_string(mysql->m_pMySQL, dest + preLen, from, uLen);
         Buffer.MemoryCopy(suffix, dest + preLen + escaped, sufLen, sufLen);
         *uRet = preLen + escaped + sufLen;
         dest[*uRet] = 0;
-        rec(pDest, *uRet + 1ul);
+        ResizeSmartData(pDest, *uRet + 1ul);
         return (sbyte*)pDest->m_pData;
     }
 
     // The next bytes of a LOAD DATA LOCAL INFILE source, at most nLen; 0 at the end.
-    internal unsafe static ulong qhj(CMySQLLoadInfo* self, sbyte* buffer, uint nLen)
+    internal unsafe static ulong ReadLoadData(CMySQLLoadInfo* self, sbyte* buffer, uint nLen)
     {
         ulong count = Math.Min(nLen, self->m_nSize - self->m_nPos);
         Buffer.MemoryCopy(self->m_pData + self->m_nPos, buffer, nLen, count);
@@ -55,7 +55,7 @@ internal partial class Module1
         return count;
     }
 
-    internal unsafe static void rge(CSQLite* self)
+    internal unsafe static void CloseSqlite(CSQLite* self)
     {
         if (self->m_pDB != null)
         {
@@ -64,7 +64,7 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static int rfx(CSQLite* self, char* lpszDB, int nFlags)
+    internal unsafe static int OpenSqlite(CSQLite* self, char* lpszDB, int nFlags)
     {
         void* db;
         int ret;
@@ -87,7 +87,7 @@ internal partial class Module1
         return (bDirectory != 0 ? Directory.Exists(path) : File.Exists(path)) ? 1 : 0;
     }
 
-    internal unsafe static void qrz(COracle* self)
+    internal unsafe static void ResetSession(COracle* self)
     {
         self->m_bSessionReady = 0;
     }

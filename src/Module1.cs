@@ -19,7 +19,7 @@ internal partial class Module1
         {
             return 11;
         }
-        return sdx(nSQLType);
+        return GetDefaultCType(nSQLType);
     }
 
     internal static unsafe void ReleaseFieldInfo(CODBCFieldInfo* fieldInfo)
@@ -29,17 +29,17 @@ internal partial class Module1
 
     internal static unsafe void BindFieldValue(CMyDatabase* pdb, void* hstmt, short nFieldIndex, long nActualSize, void** ppvData, long nLen, StringValue* strValue, short nSQLType, short nSQLCType)
     {
-        qgs(pdb, hstmt, nFieldIndex, nActualSize, ppvData, nLen, strValue, nSQLType, nSQLCType);
+        GetLongCharDataAndCleanup(pdb, hstmt, nFieldIndex, nActualSize, ppvData, nLen, strValue, nSQLType, nSQLCType);
     }
 
     internal static unsafe void BindFieldValue(CMyDatabase* pdb, void* hstmt, short nFieldIndex, long nActualSize, void** ppvData, long nLen, ATL.nh* strValue, short nSQLType, short nSQLCType)
     {
-        qgt(pdb, hstmt, nFieldIndex, nActualSize, ppvData, nLen, strValue, nSQLType, nSQLCType);
+        GetLongCharDataAndCleanup(pdb, hstmt, nFieldIndex, nActualSize, ppvData, nLen, strValue, nSQLType, nSQLCType);
     }
 
     internal static unsafe void* GetFieldBufferPointer(CMyRecordset* recordset, CDBVariant* varValue, short nFieldType, long* pnLen, short nSQLType, ulong nPrecision)
     {
-        return sdm(varValue, nFieldType, pnLen, nSQLType, nPrecision);
+        return GetDataBuffer(varValue, nFieldType, pnLen, nSQLType, nPrecision);
     }
 
     internal static unsafe long ComputeColumnLength(CMyRecordset* recordset, short nSQLType, ulong nPrecision)
@@ -72,12 +72,12 @@ internal partial class Module1
 
     internal static unsafe void GetStringFieldValue(CMyRecordset* recordset, short nIndex, StringValue* strValue, int* bNull)
     {
-        qgu(recordset, nIndex, strValue, -8, bNull);
+        GetFieldValue(recordset, nIndex, strValue, -8, bNull);
     }
 
     internal static unsafe void GetStringFieldValue(CMyRecordset* recordset, short nIndex, ATL.nh* strValue, int* bNull)
     {
-        qgv(recordset, nIndex, strValue, 1, bNull);
+        GetFieldValue(recordset, nIndex, strValue, 1, bNull);
     }
 
     internal static long MySQLGetEncodingCount()
@@ -96,12 +96,12 @@ internal partial class Module1
 
     internal static unsafe int GetMySqlFieldSize(CMySQLRecordSet* recordset, long nIndex)
     {
-        return naj((CBaseRecordSet*)recordset, nIndex);
+        return GetFieldSize((CBaseRecordSet*)recordset, nIndex);
     }
 
     internal static unsafe int GetMySqlFieldType(CMySQLRecordSet* recordset, long nIndex)
     {
-        return nai((CBaseRecordSet*)recordset, nIndex);
+        return GetFieldType((CBaseRecordSet*)recordset, nIndex);
     }
 
     internal static unsafe int IsMySqlFieldBound(CMySQLRecordSet* recordset, long nIndex, CSmartData* bv)
@@ -117,7 +117,7 @@ internal partial class Module1
 
     internal static unsafe int ReadMySqlLoadBuffer(void* ptr, sbyte* buffer, uint buffer_len)
     {
-        return (int)qhj((CMySQLLoadInfo*)ptr, buffer, buffer_len);
+        return (int)ReadLoadData((CMySQLLoadInfo*)ptr, buffer, buffer_len);
     }
 
     internal static unsafe void CloseMySqlLoadFile(void* ptr)
@@ -136,14 +136,14 @@ internal partial class Module1
 
     internal static unsafe byte* EscapeMySqlString(CMySQL* mysql, byte* from, ulong uLen, ulong* uRet, CSmartData* pDest, sbyte* prefix, ulong preLen, sbyte* suffix, ulong sufLen)
     {
-        return (byte*)qjy(mysql, (sbyte*)from, uLen, uRet, pDest, prefix, preLen, suffix, sufLen);
+        return (byte*)EscapeString(mysql, (sbyte*)from, uLen, uRet, pDest, prefix, preLen, suffix, sufLen);
     }
 
     internal static unsafe void FreeMySqlBindArray(CMySQL* mysql, MYSQL_BIND* pBind)
     {
         if (pBind != null)
         {
-            rwx((void*)pBind);
+            free((void*)pBind);
         }
     }
 
@@ -232,7 +232,7 @@ internal partial class Module1
 
     internal static unsafe int SetFieldValue(CCPODBCRecordset* recordset, char* szFieldName, char* szData)
     {
-        return SetFieldValue(recordset, qos(recordset, szFieldName), szData);
+        return SetFieldValue(recordset, GetFieldIndex(recordset, szFieldName), szData);
     }
 
     internal static unsafe int SetFieldValue(CCPODBCRecordset* recordset, int nField, CDBVariant* @var)
@@ -242,23 +242,23 @@ internal partial class Module1
 
     internal static unsafe int SetFieldValue(CCPODBCRecordset* recordset, char* szFieldName, CDBVariant* @var)
     {
-        qos(recordset, szFieldName);
+        GetFieldIndex(recordset, szFieldName);
         return 0;
     }
 
     internal static unsafe int SetFieldValue(CCPODBCRecordset* recordset, char* szFieldName, int* lData)
     {
-        return SetFieldValue(recordset, qos(recordset, szFieldName), lData);
+        return SetFieldValue(recordset, GetFieldIndex(recordset, szFieldName), lData);
     }
 
     internal static unsafe int SetFieldValue(CCPODBCRecordset* recordset, char* szFieldName, double* dblData)
     {
-        return SetFieldValue(recordset, qos(recordset, szFieldName), dblData);
+        return SetFieldValue(recordset, GetFieldIndex(recordset, szFieldName), dblData);
     }
 
     internal static unsafe int SetFieldValue(CCPODBCRecordset* recordset, char* szFieldName, tagTIMESTAMP_STRUCT* time)
     {
-        return SetFieldValue(recordset, qos(recordset, szFieldName), time);
+        return SetFieldValue(recordset, GetFieldIndex(recordset, szFieldName), time);
     }
 
     internal static unsafe void ReleaseParamInfo(CODBCStmtParamInfo* paramInfo)
@@ -277,7 +277,7 @@ internal partial class Module1
         }
         if (foEvent == oracle.occi.Connection.FailOverEventType.FO_REAUTH && ctx != null)
         {
-            qrz((COracle*)ctx);
+            ResetSession((COracle*)ctx);
         }
         return 0;
     }
@@ -293,7 +293,7 @@ internal partial class Module1
         {
             nSize = 10000ul;
         }
-        mzr((CBaseRecordSet*)recordset, nSize);
+        SetFetchRows((CBaseRecordSet*)recordset, nSize);
     }
 
     internal static unsafe int IsOracleRecordSetEof(COracleRecordSet* recordset)
@@ -303,12 +303,12 @@ internal partial class Module1
 
     internal static unsafe int SetOracleFieldBuffer(COracleRecordSet* recordset, long nIndex, void* pData, ulong nLength)
     {
-        return nal((CBaseRecordSet*)recordset, nIndex, pData, nLength);
+        return SetFieldBuffer((CBaseRecordSet*)recordset, nIndex, pData, nLength);
     }
 
     internal static unsafe int SetOracleFieldValue(COracleRecordSet* recordset, uint nIndex, CSmartData* bv)
     {
-        return qun(recordset, nIndex, bv, 1);
+        return SetFieldValue(recordset, nIndex, bv, 1);
     }
 
     internal static unsafe int IsOracleFieldReady(COracleRecordSet* recordset, long nIndex, CSmartData* bv)
@@ -421,12 +421,12 @@ internal partial class Module1
 
     internal static unsafe int CanPgRecordSetMove(CPostgreSQLRecordSet* recordset)
     {
-        return qzu(recordset);
+        return HasNextTuple(recordset);
     }
 
     internal static unsafe int SetPgFieldBuffer(CPostgreSQLRecordSet* recordset, long nIndex, void* pData, ulong nLength)
     {
-        return nal((CBaseRecordSet*)recordset, nIndex, pData, nLength);
+        return SetFieldBuffer((CBaseRecordSet*)recordset, nIndex, pData, nLength);
     }
 
     internal static unsafe int SetPgFieldValue(CPostgreSQLRecordSet* recordset, long nIndex, CSmartData* bv)
@@ -456,31 +456,31 @@ internal partial class Module1
 
     internal static unsafe void EnsureRegKeySection(MyRegKey.CRegKey* regKey, char* lpszSection)
     {
-        if (rwn((StringValue*)regKey, lpszSection) != 0)
+        if (CompareStringValue((StringValue*)regKey, lpszSection) != 0)
         {
-            rwv((StringValue*)regKey, lpszSection);
+            AssignStringValue((StringValue*)regKey, lpszSection);
         }
     }
 
     internal static unsafe int SetSmartDataSize(CSmartData* data, ulong lSize)
     {
-        return rec(data, lSize);
+        return ResizeSmartData(data, lSize);
     }
 
     internal static unsafe CSmartData* ResetSmartData(CSmartData* data)
     {
-        return rel(rem(data));
+        return EmptySmartData(FreeSmartData(data));
     }
 
     internal static unsafe CSmartData* AssignSmartDataText(CSmartData* data, sbyte* lpszValue)
     {
-        reh(data, lpszValue);
+        SetSmartDataText(data, lpszValue);
         return data;
     }
 
     internal static unsafe CSmartData* AssignSmartDataText(CSmartData* data, char* lpszValue)
     {
-        reh(data, lpszValue);
+        SetSmartDataText(data, lpszValue);
         return data;
     }
 
@@ -501,8 +501,8 @@ internal partial class Module1
 
     internal static unsafe int OpenSqliteDatabase(CSQLite* sqlite, char* lpszDB)
     {
-        rge(sqlite);
-        return rfx(sqlite, lpszDB, 6);
+        CloseSqlite(sqlite);
+        return OpenSqlite(sqlite, lpszDB, 6);
     }
 
     internal static unsafe int BindSqliteText(CSQLite* sqlite, sqlite3_stmt* stmt, long nIndex, sbyte* lpszText, long nLen)
@@ -561,7 +561,7 @@ internal partial class Module1
 
     internal static unsafe int SetSqliteFieldBuffer(CSQLiteRecordSet* recordset, long nIndex, void* pData, ulong nLength)
     {
-        return nal((CBaseRecordSet*)recordset, nIndex, pData, nLength);
+        return SetFieldBuffer((CBaseRecordSet*)recordset, nIndex, pData, nLength);
     }
 
     internal static unsafe void SetSqliteTimeout(CSQLiteDatabase* database, long nTimeOut)
@@ -620,7 +620,7 @@ internal partial class Module1
 
     internal static unsafe char* ReadStdioLine(CStdioFileEx* file, char* lpsz, uint nMax)
     {
-        return shu((CStdioFile*)file, lpsz, nMax);
+        return ReadString((CStdioFile*)file, lpsz, nMax);
     }
 
     internal static unsafe void ReleaseException(CException* exception)

@@ -115,7 +115,7 @@ internal partial class Module1
     }
 
     // Field nIndex of the current row, grown to hold it, takes a copy of nLength bytes.
-    internal unsafe static int nal(CBaseRecordSet* self, long nIndex, void* pData, ulong nLength)
+    internal unsafe static int SetFieldBuffer(CBaseRecordSet* self, long nIndex, void* pData, ulong nLength)
     {
         CDataRow* row = &self->m_row;
         if (nIndex >= row->m_nFields)
@@ -130,29 +130,29 @@ internal partial class Module1
         return 1;
     }
 
-    internal unsafe static int naj(CBaseRecordSet* self, long nIndex)
+    internal unsafe static int GetFieldSize(CBaseRecordSet* self, long nIndex)
     {
         CSmartData* field = GetRowField(&self->m_row, nIndex);
         return field == null ? 0 : (int)field->m_nSize;
     }
 
-    internal unsafe static int nai(CBaseRecordSet* self, long nIndex)
+    internal unsafe static int GetFieldType(CBaseRecordSet* self, long nIndex)
     {
         CSmartData* field = GetRowField(&self->m_row, nIndex);
         return field == null ? 0 : field->m_nType;
     }
 
-    internal unsafe static void mzr(CBaseRecordSet* self, ulong nFetchRows)
+    internal unsafe static void SetFetchRows(CBaseRecordSet* self, ulong nFetchRows)
     {
         self->m_nFetchRows = nFetchRows;
     }
 
-    internal unsafe static int qun(COracleRecordSet* self, uint nIndex, CSmartData* bv, int bCopy)
+    internal unsafe static int SetFieldValue(COracleRecordSet* self, uint nIndex, CSmartData* bv, int bCopy)
     {
-        return nal((CBaseRecordSet*)self, nIndex, bv->m_pData, bv->m_nSize);
+        return SetFieldBuffer((CBaseRecordSet*)self, nIndex, bv->m_pData, bv->m_nSize);
     }
 
-    internal unsafe static int qzu(CPostgreSQLRecordSet* self)
+    internal unsafe static int HasNextTuple(CPostgreSQLRecordSet* self)
     {
         return self->m_pRes != null && self->m_nCurTuple + 1L < PQntuples(self->m_pRes) ? 1 : 0;
     }
@@ -169,11 +169,11 @@ internal partial class Module1
         return 1;
     }
 
-    internal unsafe static int qos(CCPODBCRecordset* self, char* szFieldName)
+    internal unsafe static int GetFieldIndex(CCPODBCRecordset* self, char* szFieldName)
     {
         for (int i = 0; i < self->m_nFields; i++)
         {
-            if (rwn(self->m_pFieldNames + i, szFieldName) == 0)
+            if (CompareStringValue(self->m_pFieldNames + i, szFieldName) == 0)
             {
                 return i;
             }
@@ -238,14 +238,14 @@ internal partial class Module1
         return nCType == -8 ? Encoding.Unicode.GetString(data.ToArray()) : Encoding.UTF8.GetString(data.ToArray());
     }
 
-    internal unsafe static void qgu(CMyRecordset* self, short nIndex, StringValue* strValue, short nFieldType, int* bNull)
+    internal unsafe static void GetFieldValue(CMyRecordset* self, short nIndex, StringValue* strValue, short nFieldType, int* bNull)
     {
         string text = ReadOdbcText(self->m_hstmt, (ushort)(nIndex + 1), nFieldType);
         *bNull = text == null ? 1 : 0;
         SetStringValue(strValue, text ?? "");
     }
 
-    internal unsafe static void qgv(CMyRecordset* self, short nIndex, ATL.nh* strValue, short nFieldType, int* bNull)
+    internal unsafe static void GetFieldValue(CMyRecordset* self, short nIndex, ATL.nh* strValue, short nFieldType, int* bNull)
     {
         string text = ReadOdbcText(self->m_hstmt, (ushort)(nIndex + 1), nFieldType);
         *bNull = text == null ? 1 : 0;

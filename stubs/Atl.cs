@@ -35,12 +35,12 @@ internal partial class Module1
         self->m_pszData = null;
     }
 
-    internal unsafe static int rwn(StringValue* self, char* psz)
+    internal unsafe static int CompareStringValue(StringValue* self, char* psz)
     {
         return string.CompareOrdinal(new string(self->m_pszData), new string(psz));
     }
 
-    internal unsafe static void rwv(StringValue* self, char* psz)
+    internal unsafe static void AssignStringValue(StringValue* self, char* psz)
     {
         SetStringValue(self, new string(psz));
     }

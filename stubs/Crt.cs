@@ -24,7 +24,7 @@ internal partial class Module1
         NativeMemory.Free(memory);
     }
 
-    internal unsafe static void rwx(void* memory)
+    internal unsafe static void free(void* memory)
     {
         NativeMemory.Free(memory);
     }

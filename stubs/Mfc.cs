@@ -120,20 +120,20 @@ internal partial class Module1
     {
         for (CMapStringToPtr.CAssoc* assoc = self->m_pHead; assoc != null; assoc = assoc->pNext)
         {
-            if (rwn(&assoc->key, key) == 0)
+            if (CompareStringValue(&assoc->key, key) == 0)
             {
                 return &assoc->value;
             }
         }
         CMapStringToPtr.CAssoc* added = (CMapStringToPtr.CAssoc*)NativeMemory.AllocZeroed((nuint)sizeof(CMapStringToPtr.CAssoc));
-        rwv(&added->key, key);
+        AssignStringValue(&added->key, key);
         added->pNext = self->m_pHead;
         self->m_pHead = added;
         return &added->value;
     }
 
-    // ReadString: the next line (with its newline) of at most nMax - 1 characters, null at the end.
-    internal unsafe static char* shu(CStdioFile* self, char* lpsz, uint nMax)
+    // The next line (with its newline) of at most nMax - 1 characters, null at the end.
+    internal unsafe static char* ReadString(CStdioFile* self, char* lpsz, uint nMax)
     {
         byte[] buffer = new byte[nMax];
         fixed (byte* line = buffer)
@@ -150,7 +150,7 @@ internal partial class Module1
     }
 
     // The ODBC C type that an SQL type is read into by default.
-    internal static short sdx(short nSQLType)
+    internal static short GetDefaultCType(short nSQLType)
     {
         switch (nSQLType)
         {
@@ -189,7 +189,7 @@ internal partial class Module1
 
     // The buffer a field of C type nFieldType is read into: the value slot for fixed types,
     // a new buffer for dates and text; *pnLen is its length in bytes.
-    internal unsafe static void* sdm(CDBVariant* self, short nFieldType, long* pnLen, short nSQLType, ulong nPrecision)
+    internal unsafe static void* GetDataBuffer(CDBVariant* self, short nFieldType, long* pnLen, short nSQLType, ulong nPrecision)
     {
         long size = nFieldType switch { -7 or -28 => 1L, -15 => 2L, -16 or 7 => 4L, 8 => 8L, _ => 0L };
         self->m_dwType = nFieldType switch { -7 => 1u, -28 => 2u, -15 => 3u, -16 => 4u, 7 => 5u, 8 => 6u, 11 => 7u, -2 => 9u, -8 => 11u, _ => 10u };
@@ -203,15 +203,15 @@ internal partial class Module1
         return (void*)self->m_value;
     }
 
-    // GetLongCharDataAndCleanup: the string takes the fetched text, then the fetch buffer is freed.
-    internal unsafe static void qgs(CMyDatabase* pdb, void* hstmt, short nFieldIndex, long nActualSize, void** ppvData, long nLen, StringValue* strValue, short nSQLType, short nSQLCType)
+    // The string takes the fetched text, then the fetch buffer is freed.
+    internal unsafe static void GetLongCharDataAndCleanup(CMyDatabase* pdb, void* hstmt, short nFieldIndex, long nActualSize, void** ppvData, long nLen, StringValue* strValue, short nSQLType, short nSQLCType)
     {
         SetStringValue(strValue, nSQLCType == -8 ? new string((char*)*ppvData) : Marshal.PtrToStringUTF8((nint)(*ppvData)));
         NativeMemory.Free(*ppvData);
         *ppvData = null;
     }
 
-    internal unsafe static void qgt(CMyDatabase* pdb, void* hstmt, short nFieldIndex, long nActualSize, void** ppvData, long nLen, ATL.nh* strValue, short nSQLType, short nSQLCType)
+    internal unsafe static void GetLongCharDataAndCleanup(CMyDatabase* pdb, void* hstmt, short nFieldIndex, long nActualSize, void** ppvData, long nLen, ATL.nh* strValue, short nSQLType, short nSQLCType)
     {
         SetStringValue(strValue, nSQLCType == -8 ? new string((char*)*ppvData) : Marshal.PtrToStringUTF8((nint)(*ppvData)));
         NativeMemory.Free(*ppvData);

@@ -129,7 +129,7 @@ public unsafe class DatabaseTests
         string[] names = { "name", "count", "price", "stamp" };
         for (int i = 0; i < 4; i++)
         {
-            rwv(recordset.m_pFieldNames + i, W(names[i]));
+            AssignStringValue(recordset.m_pFieldNames + i, W(names[i]));
         }
         int count = 7;
         double price = 2.5;
