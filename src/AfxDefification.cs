@@ -15,7 +15,7 @@ internal partial class Module1
         DestroyRecordSetHandle(self);
     }
 
-    internal unsafe static void delete(void* memory, void* place, g.__clr_placement_new_t tag)
+    internal unsafe static void delete(void* memory, void* place, __clr_placement_new_t tag)
     {
     }
 
@@ -84,12 +84,12 @@ internal partial class Module1
         ConstructCacheRecordSet(self, 0L, 28674ul, 0L, 1000ul, 20971520ul);
     }
 
-    internal unsafe static int CreateTable(CCacheDatabase* self, char* lpszDestTableName, OpaqueBlockEighteen* arIndexInfo, OpaqueBlockSixteen* arFieldInfo)
+    internal unsafe static int CreateTable(CCacheDatabase* self, char* lpszDestTableName, IndexInfoArray* arIndexInfo, FieldInfoArray* arFieldInfo)
     {
         return 1;
     }
 
-    internal unsafe static int CreateTableFromInfo(CCacheDatabase* self, CBaseTableInfo* pTableInfo, OpaqueBlockSixteen* arFieldInfo, OpaqueBlockEighteen* arIndexInfo, OpaqueBlockFifteen* arConstraintInfo)
+    internal unsafe static int CreateTableFromInfo(CCacheDatabase* self, CBaseTableInfo* pTableInfo, FieldInfoArray* arFieldInfo, IndexInfoArray* arIndexInfo, ConstraintInfoArray* arConstraintInfo)
     {
         return 1;
     }
@@ -99,23 +99,23 @@ internal partial class Module1
         return 1;
     }
 
-    internal unsafe static int LoadObjectSchema(CCacheDatabase* self, OpaqueBlockTwentyFour* arObjects)
+    internal unsafe static int LoadObjectSchema(CCacheDatabase* self, ObjectNameArray* arObjects)
     {
         LoadBaseObjects((CBaseDatabase*)self, arObjects);
         return 1;
     }
 
-    internal unsafe static int DropObjects(CCacheDatabase* self, OpaqueBlockTwentyFour* arObjects)
+    internal unsafe static int DropObjects(CCacheDatabase* self, ObjectNameArray* arObjects)
     {
         return 1;
     }
 
-    internal unsafe static int AddColumns(CCacheDatabase* self, char* lpszTableName, OpaqueBlockSixteen* arFieldInfo, ulong uAddition)
+    internal unsafe static int AddColumns(CCacheDatabase* self, char* lpszTableName, FieldInfoArray* arFieldInfo, ulong uAddition)
     {
         return 1;
     }
 
-    internal unsafe static int ModifyColumns(CCacheDatabase* self, char* lpszTableName, OpaqueBlockSixteen* arFieldInfo, ulong uAddition)
+    internal unsafe static int ModifyColumns(CCacheDatabase* self, char* lpszTableName, FieldInfoArray* arFieldInfo, ulong uAddition)
     {
         return 1;
     }
@@ -457,9 +457,9 @@ internal partial class Module1
         ConstructStatement(self, 0L);
     }
 
-    internal unsafe static void ReleaseCollectionHandle(OpaqueBlockNineteen* self)
+    internal unsafe static void ReleaseCollectionHandle(CollectionHandle* self)
     {
-        ReleaseBlock((OpaqueBlockEight*)self);
+        ReleaseBlock((CollectionBlock*)self);
     }
 
     internal unsafe static void CloseLoader(CDB2Load* self)
@@ -478,13 +478,13 @@ internal partial class Module1
         return 1;
     }
 
-    internal unsafe static int LoadDb2Objects(CDB2Database* self, OpaqueBlockTwentyFour* arObjects)
+    internal unsafe static int LoadDb2Objects(CDB2Database* self, ObjectNameArray* arObjects)
     {
         LoadBaseObjects((CBaseDatabase*)self, arObjects);
         return 1;
     }
 
-    internal unsafe static int DropDb2Objects(CDB2Database* self, OpaqueBlockTwentyFour* arObjects)
+    internal unsafe static int DropDb2Objects(CDB2Database* self, ObjectNameArray* arObjects)
     {
         return 1;
     }

@@ -4,7 +4,7 @@ using System.Text;
 internal partial class Module1
 {
     // Appends the name of every table of the connection to arObjects.
-    internal unsafe static int LoadBaseObjects(CBaseDatabase* self, OpaqueBlockTwentyFour* arObjects)
+    internal unsafe static int LoadBaseObjects(CBaseDatabase* self, ObjectNameArray* arObjects)
     {
         void* hstmt;
         if (SQLAllocHandle(3, self->m_hDbc, &hstmt) != 0)

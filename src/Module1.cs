@@ -32,7 +32,7 @@ internal partial class Module1
         GetLongCharDataAndCleanup(pdb, hstmt, nFieldIndex, nActualSize, ppvData, nLen, strValue, nSQLType, nSQLCType);
     }
 
-    internal static unsafe void BindFieldValue(CMyDatabase* pdb, void* hstmt, short nFieldIndex, long nActualSize, void** ppvData, long nLen, ATL.nh* strValue, short nSQLType, short nSQLCType)
+    internal static unsafe void BindFieldValue(CMyDatabase* pdb, void* hstmt, short nFieldIndex, long nActualSize, void** ppvData, long nLen, ATL.CStringA* strValue, short nSQLType, short nSQLCType)
     {
         GetLongCharDataAndCleanup(pdb, hstmt, nFieldIndex, nActualSize, ppvData, nLen, strValue, nSQLType, nSQLCType);
     }
@@ -75,7 +75,7 @@ internal partial class Module1
         GetFieldValue(recordset, nIndex, strValue, -8, bNull);
     }
 
-    internal static unsafe void GetStringFieldValue(CMyRecordset* recordset, short nIndex, ATL.nh* strValue, int* bNull)
+    internal static unsafe void GetStringFieldValue(CMyRecordset* recordset, short nIndex, ATL.CStringA* strValue, int* bNull)
     {
         GetFieldValue(recordset, nIndex, strValue, 1, bNull);
     }
@@ -677,18 +677,18 @@ internal partial class Module1
         return 1;
     }
 
-    internal static unsafe int LoadTeradataObjects(CTeradataDatabase* database, OpaqueBlockTwentyFour* arObjects)
+    internal static unsafe int LoadTeradataObjects(CTeradataDatabase* database, ObjectNameArray* arObjects)
     {
         LoadBaseObjects((CBaseDatabase*)database, arObjects);
         return 1;
     }
 
-    internal static unsafe int CanTeradataEnumerate(CTeradataDatabase* database, OpaqueBlockTwentyFour* arObjects)
+    internal static unsafe int CanTeradataEnumerate(CTeradataDatabase* database, ObjectNameArray* arObjects)
     {
         return 1;
     }
 
-    internal static unsafe int CreateTeradataTable(CTeradataDatabase* database, char* lpszTableName, OpaqueBlockSixteen* arFieldInfo, OpaqueBlockEighteen* arIndexInfo, ulong uAddition)
+    internal static unsafe int CreateTeradataTable(CTeradataDatabase* database, char* lpszTableName, FieldInfoArray* arFieldInfo, IndexInfoArray* arIndexInfo, ulong uAddition)
     {
         return 1;
     }

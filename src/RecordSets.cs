@@ -245,7 +245,7 @@ internal partial class Module1
         SetStringValue(strValue, text ?? "");
     }
 
-    internal unsafe static void GetFieldValue(CMyRecordset* self, short nIndex, ATL.nh* strValue, short nFieldType, int* bNull)
+    internal unsafe static void GetFieldValue(CMyRecordset* self, short nIndex, ATL.CStringA* strValue, short nFieldType, int* bNull)
     {
         string text = ReadOdbcText(self->m_hstmt, (ushort)(nIndex + 1), nFieldType);
         *bNull = text == null ? 1 : 0;

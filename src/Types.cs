@@ -95,7 +95,7 @@ internal struct CCacheDatabase { internal CBaseDatabase m_base; }
 internal struct CDB2Database { internal CBaseDatabase m_base; }
 internal struct CTeradataDatabase { internal CBaseDatabase m_base; }
 
-internal unsafe struct OpaqueBlockTwentyFour
+internal unsafe struct ObjectNameArray
 {
     internal StringValue* m_pFirst, m_pLast, m_pEnd;
 }
@@ -184,11 +184,11 @@ internal struct CTransLanguage { }
 internal struct FCHttpRequest { }
 internal struct FCHttpRequestManager { }
 internal struct MongoFieldMeta { }
-internal struct OpaqueBlockEight { }
-internal struct OpaqueBlockFifteen { }
-internal struct OpaqueBlockSixteen { }
-internal struct OpaqueBlockEighteen { }
-internal struct OpaqueBlockNineteen { }
+internal struct CollectionBlock { }
+internal struct CollectionHandle { }
+internal struct ConstraintInfoArray { }
+internal struct FieldInfoArray { }
+internal struct IndexInfoArray { }
 internal struct UPDATE_PARAM { }
 
 // Handles of the native client libraries (src/NativeMethods.cs).

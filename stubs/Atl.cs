@@ -1,4 +1,4 @@
-// Stand-in for ATL and OLE DB: CStringW (StringValue) and CStringA (nh) over the native heap,
+// Stand-in for ATL and OLE DB: CStringW (StringValue) and CStringA over the native heap,
 // the COM holder types, and the accessor calls, which do nothing here.
 using System.Runtime.InteropServices;
 using System.Text;
@@ -10,7 +10,7 @@ namespace ATL
         internal char* m_pszData;
     }
 
-    internal unsafe struct nh
+    internal unsafe struct CStringA
     {
         internal sbyte* m_pszData;
     }
@@ -53,7 +53,7 @@ internal partial class Module1
         }
     }
 
-    private unsafe static void SetStringValue(ATL.nh* self, string text)
+    private unsafe static void SetStringValue(ATL.CStringA* self, string text)
     {
         byte[] bytes = Encoding.UTF8.GetBytes(text);
         fixed (byte* p = bytes)

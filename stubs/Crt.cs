@@ -2,10 +2,7 @@
 // handler) and the C++/CLI placement tag: memory comes from and goes back to the native heap.
 using System.Runtime.InteropServices;
 
-namespace g
-{
-    internal struct __clr_placement_new_t { }
-}
+internal struct __clr_placement_new_t { }
 
 internal partial class Module1
 {

@@ -211,7 +211,7 @@ internal partial class Module1
         *ppvData = null;
     }
 
-    internal unsafe static void GetLongCharDataAndCleanup(CMyDatabase* pdb, void* hstmt, short nFieldIndex, long nActualSize, void** ppvData, long nLen, ATL.nh* strValue, short nSQLType, short nSQLCType)
+    internal unsafe static void GetLongCharDataAndCleanup(CMyDatabase* pdb, void* hstmt, short nFieldIndex, long nActualSize, void** ppvData, long nLen, ATL.CStringA* strValue, short nSQLType, short nSQLCType)
     {
         SetStringValue(strValue, nSQLCType == -8 ? new string((char*)*ppvData) : Marshal.PtrToStringUTF8((nint)(*ppvData)));
         NativeMemory.Free(*ppvData);

@@ -138,7 +138,7 @@ internal partial class Module1
         FreeHeldStorage(self);
     }
 
-    internal unsafe static void ReleaseBlock(OpaqueBlockEight* self)
+    internal unsafe static void ReleaseBlock(CollectionBlock* self)
     {
         FreeHeldStorage(self);
     }

@@ -171,7 +171,7 @@ public unsafe class DataTests
         {
             p => DestroyBuffer((std.IteratorBase*)p), p => DestroyStorage((std.StorageBlock*)p), p => DestroyArray((std.ArrayBlock*)p),
             p => DestroyPointers((std.PointerBlock*)p), p => DestroyHandles((std.HandleBlock*)p), p => ClearQueue((std.QueueHolder*)p),
-            p => ClearPairs((std.PairHolder*)p), p => ReleaseCollectionHandle((OpaqueBlockNineteen*)p), p => ResetRecordSetHandle((std.RecordSetHandle*)p),
+            p => ClearPairs((std.PairHolder*)p), p => ReleaseCollectionHandle((CollectionHandle*)p), p => ResetRecordSetHandle((std.RecordSetHandle*)p),
         };
         foreach (Action<nint> destroy in holders)
         {

@@ -24,7 +24,7 @@ public unsafe class DatabaseTests
         text = GetFieldBufferPointer(null, &variant, -8, &length, -9, 10ul);
         Assert.Equal(22L, length);
         Buffer.MemoryCopy(W("é"), text, 4, 4);
-        ATL.nh bytes = default;
+        ATL.CStringA bytes = default;
         BindFieldValue(null, null, 1, 2L, &text, length, &bytes, -9, -8);
         Assert.Equal("é", Marshal.PtrToStringUTF8((nint)bytes.m_pszData));
         ReleaseFieldInfo(&info);
@@ -43,7 +43,7 @@ public unsafe class DatabaseTests
         recordset.m_hstmt = OdbcExec(dbc, "SELECT a, b, c, d FROM t");
         Assert.Equal(0, SQLFetch(recordset.m_hstmt));
         StringValue text = default;
-        ATL.nh bytes = default;
+        ATL.CStringA bytes = default;
         int bNull;
         GetStringFieldValue(&recordset, 0, &text, &bNull);
         Assert.True(bNull == 0 && new string(text.m_pszData) == longText);
@@ -66,7 +66,7 @@ public unsafe class DatabaseTests
         FreeEnumHandle((CDataSourceEnum*)&env);
     }
 
-    private static string[] Names(OpaqueBlockTwentyFour* objects)
+    private static string[] Names(ObjectNameArray* objects)
     {
         var names = new List<string>();
         for (StringValue* name = objects->m_pFirst; name != objects->m_pLast; name++)
@@ -82,7 +82,7 @@ public unsafe class DatabaseTests
         CBaseDatabase database = new CBaseDatabase { m_hDbc = OdbcConnect() };
         OdbcExec(database.m_hDbc, "CREATE TABLE first (a INT)");
         OdbcExec(database.m_hDbc, "CREATE TABLE second (b INT)");
-        OpaqueBlockTwentyFour cache = default, db2 = default, teradata = default;
+        ObjectNameArray cache = default, db2 = default, teradata = default;
         Assert.Equal(1, LoadObjectSchema((CCacheDatabase*)&database, &cache));
         Assert.Equal(1, LoadDb2Objects((CDB2Database*)&database, &db2));
         Assert.Equal(1, LoadTeradataObjects((CTeradataDatabase*)&database, &teradata));
