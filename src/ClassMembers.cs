@@ -204,30 +204,12 @@ internal partial class Module1
 
     internal unsafe static int GetFieldValue(CCacheRecordSet* self, long nIndex, ATL.StringValue* strValue)
     {
-        int result;
-
-        if (GetOdbcFieldValue((CODBCRecordSet*)self, nIndex, strValue) != 0) {
-            result = 1;
-        }
-        else {
-            result = 0;
-        }
-
-        return result;
+        return GetOdbcFieldValue((CODBCRecordSet*)self, nIndex, strValue) != 0 ? 1 : 0;
     }
 
     internal unsafe static int GetFieldValue(CCacheRecordSet* self, long nIndex, CSmartData* bv)
     {
-        int result;
-
-        if (GetOdbcFieldValue((CODBCRecordSet*)self, nIndex, bv) != 0) {
-            result = 1;
-        }
-        else {
-            result = 0;
-        }
-
-        return result;
+        return GetOdbcFieldValue((CODBCRecordSet*)self, nIndex, bv) != 0 ? 1 : 0;
     }
 
     internal unsafe static int PollAffectedRecords(CCacheRecordSet* self, long nPolling, ulong* nAffectedRecords)
@@ -331,7 +313,7 @@ internal partial class Module1
 
     internal unsafe static uint GetStartupFlags(CWinApp* self)
     {
-        return (uint)0;
+        return 0u;
     }
 
     internal unsafe static void FreeRows(CDataRows* self)
@@ -368,17 +350,7 @@ internal partial class Module1
     internal unsafe static long AdvancePolling(CDataRowsPolling* self, long nCurPolling)
     {
         nCurPolling++;
-
-        long next;
-        if (nCurPolling < 2L) {
-            next = nCurPolling;
-        }
-        else {
-            next = 0L;
-        }
-
-        nCurPolling = next;
-        return nCurPolling;
+        return nCurPolling < 2L ? nCurPolling : 0L;
     }
 
     internal unsafe static CSmartData* GetPollingField(CDataRowsPolling* self, long nFieldIndex)
@@ -430,16 +402,7 @@ internal partial class Module1
         }
 
         short status = SQLAllocEnv((void**)self);
-        int result;
-
-        if ((status & (-2)) == 0) {
-            result = 1;
-        }
-        else {
-            result = 0;
-        }
-
-        return result;
+        return (status & -2) == 0 ? 1 : 0;
     }
 
     internal static long GetMyDataTypeCount()
@@ -521,30 +484,12 @@ internal partial class Module1
 
     internal unsafe static int GetDb2FieldValue(CDB2RecordSet* self, long nIndex, ATL.StringValue* strValue)
     {
-        int result;
-
-        if (GetOdbcFieldValue((CODBCRecordSet*)self, nIndex, strValue) != 0) {
-            result = 1;
-        }
-        else {
-            result = 0;
-        }
-
-        return result;
+        return GetOdbcFieldValue((CODBCRecordSet*)self, nIndex, strValue) != 0 ? 1 : 0;
     }
 
     internal unsafe static int GetDb2FieldValue(CDB2RecordSet* self, long nIndex, CSmartData* bv)
     {
-        int result;
-
-        if (GetOdbcFieldValue((CODBCRecordSet*)self, nIndex, bv) != 0) {
-            result = 1;
-        }
-        else {
-            result = 0;
-        }
-
-        return result;
+        return GetOdbcFieldValue((CODBCRecordSet*)self, nIndex, bv) != 0 ? 1 : 0;
     }
 
     internal unsafe static void* AllocateMemory(ulong nSize)
@@ -705,28 +650,28 @@ internal partial class Module1
     {
 		uint elapsed = GetTickCount() - dwOldTimes;
 		uint totalSeconds = elapsed / 1000u;
-		*nMilliseconds = (long)elapsed - (long)totalSeconds * 1000L;
+		*nMilliseconds = elapsed - totalSeconds * 1000L;
 		uint totalMinutes = totalSeconds / 60u;
-		*nSeconds = (long)totalSeconds - (long)totalMinutes * 60L;
-		*nMinutes = (long)(totalMinutes % 60u);
-		*nHours = (long)(totalSeconds / 3600u % 60u);
+		*nSeconds = totalSeconds - totalMinutes * 60L;
+		*nMinutes = totalMinutes % 60u;
+		*nHours = totalSeconds / 3600u % 60u;
     }
 
     internal unsafe static void GetRemainTimes(uint dwOldTimes, double fPercent, long* nHours, long* nMinutes, long* nSeconds, long* nMilliseconds)
 	{
-        uint remaining = (uint)((double)(GetTickCount() - dwOldTimes) * (1.0 / fPercent - 1.0));
+        uint remaining = (uint)((GetTickCount() - dwOldTimes) * (1.0 / fPercent - 1.0));
 
         uint totalSeconds = remaining / 1000u;
 
-        *(ulong*)nMilliseconds = remaining - totalSeconds * 1000u;
+        *nMilliseconds = remaining - totalSeconds * 1000u;
 
         uint totalMinutes = totalSeconds / 60u;
 
-        *(ulong*)nSeconds = totalSeconds - totalMinutes * 60u;
+        *nSeconds = totalSeconds - totalMinutes * 60u;
 
-        *(ulong*)nMinutes = totalMinutes % 60u;
+        *nMinutes = totalMinutes % 60u;
 
-        *(ulong*)nHours = totalSeconds / 3600u % 60u;
+        *nHours = totalSeconds / 3600u % 60u;
     }
 
     internal unsafe static void ReleaseHandle(ATL.HandleHolder* self)
@@ -747,7 +692,7 @@ internal partial class Module1
         std._Container_proxy* proxy = (std._Container_proxy*)(*(long*)self);
         *(long*)self = 0L;
 
-        delete((void*)proxy, 16ul);
+        delete(proxy, 16ul);
     }
 
     internal unsafe static void DestroyBuffer(std.IteratorBase* self)
@@ -1055,20 +1000,19 @@ internal partial class Module1
 
     internal unsafe static byte* AllocateBytes(std.ByteAllocator* self, ulong _Count)
     {
-        ulong num = _Count;
         byte* result;
 
-        if (num == 0ul)
+        if (_Count == 0ul)
         {
             result = null;
         }
-        else if (num >= 4096ul)
+        else if (_Count >= 4096ul)
         {
-            result = (byte*)AllocateLarge(num);
+            result = (byte*)AllocateLarge(_Count);
         }
         else
         {
-            result = (byte*)@new(num);
+            result = (byte*)@new(_Count);
         }
 
         return result;
@@ -1142,7 +1086,7 @@ internal partial class Module1
 		}
 
 		// 内存拷贝
-		memmove((void*)_Destination, (void*)_Source, _SourceSize);
+		memmove(_Destination, _Source, _SourceSize);
 		return 0;
     }
 

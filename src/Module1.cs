@@ -2,20 +2,19 @@ internal partial class Module1
 {
     internal static unsafe short MapSqlTypeCode(CMyRecordset* recordset, short nSQLType)
     {
-        int sqlType = nSQLType;
-        if (sqlType == -116)
+        if (nSQLType == -116)
         {
             return -4;
         }
-        if (sqlType == -115 || sqlType == -103)
+        if (nSQLType == -115 || nSQLType == -103)
         {
             return -10;
         }
-        if (sqlType == -102)
+        if (nSQLType == -102)
         {
             return -4;
         }
-        if (sqlType == 93)
+        if (nSQLType == 93)
         {
             return 11;
         }
@@ -143,7 +142,7 @@ internal partial class Module1
     {
         if (pBind != null)
         {
-            free((void*)pBind);
+            free(pBind);
         }
     }
 
